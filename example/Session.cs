@@ -92,7 +92,7 @@ namespace Example
             if (model == null) return "none";
             var material = model.GetComponent<MeshRenderer>().sharedMaterial;
             var light = model.GetComponentInChildren<Light>();
-            return $"under {model.transform.parent.gameObject.name}, layer {model.layer}, rotation {model.transform.localRotation.eulerAngles}, "
+            return $"{model.name} under {model.transform.parent.gameObject.name}, layer {model.layer}, rotation {model.transform.localRotation.eulerAngles}, "
                 + $"shader {material.shader?.name}, emission {material.EmissiveColor}, light {light.color} x {light.intensity}";
         }
 
@@ -107,7 +107,7 @@ namespace Example
         static void Report(string step)
         {
             var stock = Held?.transform.Find("TacticalChainsawAnimated(Clone)")?.Find("TacticalChainsaw");
-            Console.WriteLine($"== {step}\n  held {Held?.name}: stock mesh active {stock?.gameObject.active}, battery active {Held?.transform.Find("BatteryPack")?.gameObject.active}, model {Describe(HeldModel)}");
+            Console.WriteLine($"== {step}\n  held {Held?.name ?? "nothing"}: stock mesh active {stock?.gameObject.active}, battery active {Held?.transform.Find("BatteryPack")?.gameObject.active}, model {Describe(HeldModel)}");
             Console.WriteLine($"  inventory: stock renderable gone {LayoutItem.transform.Find("ItemRenderable").GetComponent<ItemRenderable>() == null}, hovered {LayoutItem.IsHovered}, model {Describe(Mod.ChainsawInventory)}");
             Console.WriteLine($"  chainsaw equipped {Mod.chainsawEquipped}; stamina/drain of held item {Rates(Held)}, of held prefab {Rates(ItemTools.GetHeldPrefab(394))}");
         }
