@@ -84,10 +84,11 @@ public class JobTests
     [Fact]
     public void EquipAppliesTheSettingsAndUnequipClearsTheFlag()
     {
-        Session.ChangeSettings("lightintensityID=5000", "chainemissID=1,0,0,1");
+        Session.ChangeSettings("lightintensityID=5000", "chainemissID=1,0,0,1", "stamconfigID=4", "powerdrainID=1");
         Session.Equip(Session.Chainsaw);
         Assert.True(Mod.chainsawEquipped);
         Assert.Equal((Red, Red, 5000f), Look(Mod.ChainsawInventory));
+        Assert.Equal((4f, 1f), Rates(ItemTools.GetHeldPrefab(394)));
         PauseMenu.IsActive = true;
         Session.ChangeSettings("stamconfigID=3");
         Session.WorldUpdate();

@@ -213,11 +213,14 @@ namespace SkeletalChainsaw
                     ChainsawInventory.GetComponentInChildren<Light>().intensity = intensityValue;
 
                     staminavalue = Config.ChainsawNoStam.Value;
-                    // Only OnWorldUpdate assigns this, so it stays null until a stamina change is
-                    // made in the pause menu.
+                    // The held prefab's controller, so the next equip carries the saved stamina and
+                    // power settings.
+                    chainsawWeaponCont = SonsSdk.ItemTools.GetHeldPrefab(394)?.GetComponentInChildren<ChainsawWeaponController>();
                     if (chainsawWeaponCont != null)
                     {
                         chainsawWeaponCont._holdAttackStaminaRate = staminavalue;
+                        powervalue = Config.ChainsawPowerDrain.Value;
+                        chainsawWeaponCont._powerDrainRate = powervalue;
                     }
                 }
                 return;
