@@ -72,7 +72,7 @@ namespace SkeletalChainsaw
         public static Color colorValuelight;
         public static float colorValueintensity;
         public static GameObject SkeletalCInstance;
-        public static void Postfix(InventoryProps __instance, GameObject newInstance, Sons.Inventory.ItemInstance itemInstance)
+        public static void Postfix(InventoryProps __instance, GameObject newInstance, ItemInstance itemInstance)
         {
             // 394 is the item ID checked throughout this file. Keep every copy the same.
             if (itemInstance._itemID != 394)
@@ -80,10 +80,9 @@ namespace SkeletalChainsaw
                 return;
             }
 
-            var itemRenderableTag = newInstance;
             // Find returns null if these child names differ, and the chained calls would then
             // throw.
-            var chainsawMesh = itemRenderableTag.transform.Find("TacticalChainsawAnimated(Clone)").transform.Find("TacticalChainsaw");
+            var chainsawMesh = newInstance.transform.Find("TacticalChainsawAnimated(Clone)").Find("TacticalChainsaw");
             // The swap only happens when the stock mesh is showing. An inactive mesh leaves the
             // item as the game built it.
             if (!chainsawMesh.gameObject.active) 
@@ -91,13 +90,13 @@ namespace SkeletalChainsaw
                 return;
             }
             chainsawMesh.gameObject.SetActive(false);
-            itemRenderableTag.transform.Find("BatteryPack").gameObject.SetActive(false);
+            newInstance.transform.Find("BatteryPack").gameObject.SetActive(false);
 
 
             // Overwritten on each call, so this field holds only the latest held copy.
             SkeletalCInstance = GameObject.Instantiate(SkeletalCAssetBundle.SkeltalCPrefab);
             // Passing false keeps the prefab's local pose relative to the held item.
-            SkeletalCInstance.transform.SetParent(itemRenderableTag.transform, false);
+            SkeletalCInstance.transform.SetParent(newInstance.transform, false);
 
             var skeletalCMat = SkeletalCInstance.GetComponent<MeshRenderer>();
             // This changes the shared material, so the inventory copy made from the same prefab
@@ -135,8 +134,8 @@ namespace SkeletalChainsaw
         /// </summary>
         protected override void OnGameStart()
         {
-            LocalPlayer.Inventory.OnItemEquippedEvent.AddListener((UnityEngine.Events.UnityAction<Sons.Inventory.ItemInstance, System.Int32>)new System.Action<Sons.Inventory.ItemInstance, System.Int32>(OnItemEquipped));
-            LocalPlayer.Inventory.OnItemUnequippedEvent.AddListener((UnityEngine.Events.UnityAction<Sons.Inventory.ItemInstance, System.Int32>)new System.Action<Sons.Inventory.ItemInstance, System.Int32>(OnItemUnEquipped));
+            LocalPlayer.Inventory.OnItemEquippedEvent.AddListener(new Action<ItemInstance, int>(OnItemEquipped));
+            LocalPlayer.Inventory.OnItemUnequippedEvent.AddListener(new Action<ItemInstance, int>(OnItemUnEquipped));
         }
 
         public SkeletalChainsaw()
@@ -182,9 +181,9 @@ namespace SkeletalChainsaw
             // Forwards hover events from the new model to the layout item, so inventory hover
             // still works.
             MouseEventsProxy proxy = ChainsawInventory.AddComponent<MouseEventsProxy>();
-            proxy._mouseEnterEvent.AddListener((UnityEngine.Events.UnityAction)new System.Action(LightBullet.OnMouseEnter));
-            proxy._mouseOverEvent.AddListener((UnityEngine.Events.UnityAction)new System.Action(LightBullet.OnMouseOver));
-            proxy._mouseExitEvent.AddListener((UnityEngine.Events.UnityAction)new System.Action(LightBullet.OnMouseExit));
+            proxy._mouseEnterEvent.AddListener(new Action(LightBullet.OnMouseEnter));
+            proxy._mouseOverEvent.AddListener(new Action(LightBullet.OnMouseOver));
+            proxy._mouseExitEvent.AddListener(new Action(LightBullet.OnMouseExit));
 
             var tacmat = ChainsawInventory.GetComponent<MeshRenderer>();
             tacmat.sharedMaterial.shader = Shader.Find("Sons/HDRPLit");
@@ -194,7 +193,7 @@ namespace SkeletalChainsaw
         /// Settings are read again on every equip, which is why the settings note asks for a
         /// reequip.
         /// </summary>
-        void OnItemEquipped(Sons.Inventory.ItemInstance itemInstance, int itemID)
+        void OnItemEquipped(ItemInstance itemInstance, int itemID)
         {
             if (itemInstance != null)
             {
@@ -207,7 +206,6 @@ namespace SkeletalChainsaw
                     // postfix ran.
                     ChainsawInventory.GetComponent<MeshRenderer>().material.SetEmissiveColor(colorValue);
 
-                    colorValue = Config.ChainsawColor.Value;
                     ChainsawInventory.GetComponentInChildren<Light>().color = colorValue;
                     intensityValue = Config.Chainsawlight.Value;
                     ChainsawInventory.GetComponentInChildren<Light>().intensity = intensityValue;
@@ -227,7 +225,7 @@ namespace SkeletalChainsaw
             }
         }
 
-        void OnItemUnEquipped(Sons.Inventory.ItemInstance itemInstance, int ItemID)
+        void OnItemUnEquipped(ItemInstance itemInstance, int ItemID)
         {
             if (ItemID == 394)
             {
@@ -270,12 +268,11 @@ namespace SkeletalChainsaw
                 }
             }
 
-            var testheld2 = SonsSdk.ItemTools.GetHeldPrefab(394);
             if (PauseMenu.IsActive && heldtest != null)
             {
                 if (Config.ChainsawPowerDrain.HasChanged)
                 {
-                    var chainsawWeaponCont2 = testheld2.GetComponentInChildren<ChainsawWeaponController>();
+                    var chainsawWeaponCont2 = heldtest.GetComponentInChildren<ChainsawWeaponController>();
 
                     if (chainsawWeaponCont2 != null)
                     {
