@@ -160,18 +160,18 @@ namespace SkeletalChainsaw
         {
             // First throws if no group has ID 394. Only the group's first layout item gets the new
             // model.
-            InventoryLayoutItem LightBullet = LocalPlayer.Inventory.GetComponentsInChildren<InventoryLayoutItemGroup>(true).First(x => x._itemId == 394)._layoutItems._items[0];
+            InventoryLayoutItem layoutItem = LocalPlayer.Inventory.GetComponentsInChildren<InventoryLayoutItemGroup>(true).First(x => x._itemId == 394)._layoutItems._items[0];
 
-            var itemRenderableTag2 = LightBullet.transform.Find("ItemRenderable");
+            var itemRenderable = layoutItem.transform.Find("ItemRenderable");
             // Removes the stock renderable so the skeletal model is the only one shown. The
             // removal takes effect at the end of the frame.
-            UnityEngine.Object.Destroy(itemRenderableTag2.GetComponent<Sons.Items.Core.ItemRenderable>());
+            UnityEngine.Object.Destroy(itemRenderable.GetComponent<Sons.Items.Core.ItemRenderable>());
 
             ChainsawInventory = SkeletalCAssetBundle.SkeltalCPrefab.Instantiate<GameObject>(false);
             var t = ChainsawInventory.transform;
             // Parenting keeps the world pose, which is why position and rotation are reset right
             // after.
-            t.SetParent(itemRenderableTag2);
+            t.SetParent(itemRenderable);
             t.localPosition = new Vector3(0f, 0f, 0f);
             t.localRotation = Quaternion.Euler(-90f, 0f, -3f);
             // Only the root gets the Inventory layer. Child objects keep the layers set in the
@@ -181,12 +181,12 @@ namespace SkeletalChainsaw
             // Forwards hover events from the new model to the layout item, so inventory hover
             // still works.
             MouseEventsProxy proxy = ChainsawInventory.AddComponent<MouseEventsProxy>();
-            proxy._mouseEnterEvent.AddListener(new Action(LightBullet.OnMouseEnter));
-            proxy._mouseOverEvent.AddListener(new Action(LightBullet.OnMouseOver));
-            proxy._mouseExitEvent.AddListener(new Action(LightBullet.OnMouseExit));
+            proxy._mouseEnterEvent.AddListener(new Action(layoutItem.OnMouseEnter));
+            proxy._mouseOverEvent.AddListener(new Action(layoutItem.OnMouseOver));
+            proxy._mouseExitEvent.AddListener(new Action(layoutItem.OnMouseExit));
 
-            var tacmat = ChainsawInventory.GetComponent<MeshRenderer>();
-            tacmat.sharedMaterial.shader = Shader.Find("Sons/HDRPLit");
+            var inventoryRenderer = ChainsawInventory.GetComponent<MeshRenderer>();
+            inventoryRenderer.sharedMaterial.shader = Shader.Find("Sons/HDRPLit");
         }
 
         /// <summary>
@@ -244,21 +244,21 @@ namespace SkeletalChainsaw
                 {
                     // GameObject.Find returns the first active object with this name. Inactive
                     // objects are never found.
-                    GameObject test = GameObject.Find("SkullLight");
-                    if (test != null)
+                    GameObject skullLight = GameObject.Find("SkullLight");
+                    if (skullLight != null)
                     {
                         intensityValue = Config.Chainsawlight.Value;
-                        test.GetComponent<Light>().intensity = intensityValue;
+                        skullLight.GetComponent<Light>().intensity = intensityValue;
                     }
                 }
             }
 
-            var heldtest = SonsSdk.ItemTools.GetHeldPrefab(394);
-            if (PauseMenu.IsActive && heldtest != null)
+            var heldPrefab = SonsSdk.ItemTools.GetHeldPrefab(394);
+            if (PauseMenu.IsActive && heldPrefab != null)
             {
                 if (Config.ChainsawNoStam.HasChanged)
                 {
-                    chainsawWeaponCont = heldtest.GetComponentInChildren<ChainsawWeaponController>();
+                    chainsawWeaponCont = heldPrefab.GetComponentInChildren<ChainsawWeaponController>();
 
                     if (chainsawWeaponCont != null)
                     {
@@ -268,11 +268,11 @@ namespace SkeletalChainsaw
                 }
             }
 
-            if (PauseMenu.IsActive && heldtest != null)
+            if (PauseMenu.IsActive && heldPrefab != null)
             {
                 if (Config.ChainsawPowerDrain.HasChanged)
                 {
-                    var chainsawWeaponCont2 = heldtest.GetComponentInChildren<ChainsawWeaponController>();
+                    var chainsawWeaponCont2 = heldPrefab.GetComponentInChildren<ChainsawWeaponController>();
 
                     if (chainsawWeaponCont2 != null)
                     {
@@ -287,11 +287,11 @@ namespace SkeletalChainsaw
             {
                 if (Config.ChainsawColor.HasChanged)
                 {
-                    GameObject test = GameObject.Find("SkullLight");
-                    if (test != null)
+                    GameObject skullLight = GameObject.Find("SkullLight");
+                    if (skullLight != null)
                     {
                         colorValue = Config.ChainsawColor.Value;
-                        test.GetComponent<Light>().color = colorValue;
+                        skullLight.GetComponent<Light>().color = colorValue;
                     }
                 }
             }
@@ -301,11 +301,11 @@ namespace SkeletalChainsaw
                 {
                     // The held and inventory copies share this clone name, so only the first
                     // active match is updated.
-                    GameObject test = GameObject.Find("Skeletal_Chainsaw(Clone)");
-                    if (test != null)
+                    GameObject chainsawModel = GameObject.Find("Skeletal_Chainsaw(Clone)");
+                    if (chainsawModel != null)
                     {
                         colorValue = Config.ChainsawColor.Value;
-                        test.GetComponent<MeshRenderer>().material.SetEmissiveColor(colorValue);
+                        chainsawModel.GetComponent<MeshRenderer>().material.SetEmissiveColor(colorValue);
                     }
                 }
             }
