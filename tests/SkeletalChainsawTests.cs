@@ -11,12 +11,12 @@ using Config = SkeletalChainsaw.Config;
 using Mod = SkeletalChainsaw.SkeletalChainsaw;
 
 // One class: the worlds share static state, so they are played one at a time.
-public class JobTests
+public class SkeletalChainsawTests
 {
     static readonly Color White = new(1, 1, 1, 1), Red = new(1, 0, 0, 1);
     static readonly string[] AllChanged = { "lightintensityID=5000", "chainemissID=1,0,0,1", "stamconfigID=3", "powerdrainID=1" };
 
-    public JobTests()
+    public SkeletalChainsawTests()
     {
         Session.BuildWorld();
         Session.StartGame();
